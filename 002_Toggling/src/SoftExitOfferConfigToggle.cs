@@ -1,0 +1,14 @@
+namespace Toggling
+{
+    public class SoftExitOfferConfigToggle : Toggling.IConfigToggle
+    {
+        /// <summary>
+        /// Get-only property: set once in the constructor, then read-only.
+        /// </summary>
+        public bool IsEnabled { get; }
+        public SoftExitOfferConfigToggle(bool isEnabled)
+        {
+            IsEnabled = isEnabled;
+        }
+    }
+}
