@@ -9,7 +9,6 @@ using Common.Tools.License;
 using Monetization.Packs;
 using Monetization.Packs.ExitOfferWithFastSpring;
 using Monetization.Payments;
-using Monetization.Payments.Offers;
 using Monetization.Payments.PriceProvidersInterfaces;
 using Monetization.Services;
 using Monetization.Services.KingLevel;

@@ -25,7 +25,6 @@ using Common.DravotoDialogs;
 using SplitTesting;
 using SplitTesting.Tests;
 
-using Toolbox.UriTools;
 
 namespace Monetization.Wizards.ExitOffer {
     /// <summary>

@@ -10,15 +10,14 @@ using Monetization.Packs.Downloader;
 using Monetization.Payments;
 using Monetization.Payments.PriceProvidersInterfaces;
 using Monetization.ResultHandlers;
-using Monetization.ResultHandlers.Base;
 using Monetization.Services;
 using Monetization.Services.KingLevel;
 using Monetization.Services.ReactivateKey;
 using Monetization.Services.TextProviders;
 using Monetization.Services.TextProviders.KingLevel;
+using Monetization.Services.TextProviders.PackForms;
 using SplitTesting;
 using SplitTesting.Tests;
-using Toggling.Toggles;
 
 
 namespace Monetization.Wizards.ExitOffer
@@ -100,7 +99,7 @@ namespace Monetization.Wizards.ExitOffer
             var offer = new Offer(_unlimitedPriceProvider.GetUnlimitedPrice(), _product, PackType.SingleMonth, OfferType.MainOffer, currency, null, 0);
             var offers = new List<IOffer> {offer};
 
-            var textProvider = new KingLevelFormsTextProvider();
+            var textProvider = new PremiumPackFormsTextProvider();
             // The view models get a one-element list, so the offer screen has exactly one offer to
             // pay for.
             var packSaleUiService = new ExitOfferSaleUiService(new KingLevelExitOfferSaleViewModelsFactory(_keyValidationTextProvider, textProvider, offers), _navigator, _dialogShower);

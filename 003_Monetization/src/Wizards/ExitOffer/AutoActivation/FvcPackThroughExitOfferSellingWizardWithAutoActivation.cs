@@ -9,7 +9,6 @@ using Monetization.Packs;
 using Monetization.Packs.ExitOfferWithAutoActivation;
 using Monetization.Payments;
 using Monetization.ResultHandlers;
-using Monetization.ResultHandlers.Base;
 using Monetization.Services;
 using Monetization.Services.InApp;
 using Monetization.Services.KeyAutoActivation;
