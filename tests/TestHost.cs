@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using Analytics;
 using Common.DravotoDialogs;
+using Common.Features;
 using Common.Models;
 using Common.Services;
 using Common.Tools;
 using Common.Tools.License;
 using Monetization.Payments;
 using Monetization.Services;
+using Monetization.Services.AnalyticsSenders;
 using Monetization.Services.InApp;
 using Monetization.Services.KeyAutoActivation;
 using Monetization.Services.KingLevel;
@@ -22,7 +24,8 @@ namespace Monetization.Tests
     /// </summary>
     public class TestHost : IAnalytics, INavigator, INotifyDialogShower, IExecutor, IPack, ILicenseChecker, IReactivateKeyService,
                             IKeyActivationStatisticsSender, IExitOfferEventsFactory, IKeyValidationTextProvider, ICompatibilityChecker,
-                            IExtendablePaymentParametersBuilder, IInAppSuccessfulPaymentDetector, IAutoActivationService
+                            IExtendablePaymentParametersBuilder, IInAppSuccessfulPaymentDetector, IAutoActivationService,
+                            IBusinessFeature, IOfferAnalyticsSender, IDiscountOfferAnalyticsSender
     {
         public const string ValidKey = "VALID-KEY";
 
@@ -37,6 +40,8 @@ namespace Monetization.Tests
         public string Key { get; set; }
         public bool IsRunning { get; set; }
         public Action DuringPayment { get; set; }
+        public Action DuringKeyCheck { get; set; }
+        public bool GiraffeApplicable { get; set; }
 
         public event Action SuccessfulPaymentDetectedEvent;
         public event Action<string> KeyReceived;
@@ -59,7 +64,15 @@ namespace Monetization.Tests
         public void Execute(Action action) => action();
         public void Activate(string key) => Log.Add("activate " + key);
         public License GetLicense() => new License("INSTALLED-KEY");
-        public KeyValidationResult CheckKey(string key, bool checkOnline) => new KeyValidationResult(key, key == ValidKey);
+        public KeyValidationResult CheckKey(string key, bool checkOnline)
+        {
+            DuringKeyCheck?.Invoke();
+            return new KeyValidationResult(key, key == ValidKey);
+        }
+
+        public bool IsApplicable() => GiraffeApplicable;
+        public void SendPaySelectedEvent(IOffer offer, string paymentSystem, string source) => Log.Add("selected " + paymentSystem + " " + source);
+        public void SendShowDiscountOfferEvent(string packName, string source) => Log.Add("discount shown " + packName);
         public void HandleKeyValidationResult(KeyValidationResult keyValidationResult) => Log.Add("checked " + keyValidationResult.Key);
         public bool TryReactivateKey(string key) => ReactivationAgrees;
         public void SendKeyActivation(string key) => Log.Add("statistics " + key);

@@ -1,5 +1,6 @@
 using System;
 using Monetization.Payments;
+using Monetization.Services;
 using Monetization.Services.KingLevel;
 
 namespace Monetization.Packs
@@ -29,6 +30,21 @@ namespace Monetization.Packs
     public interface IPackThroughExitOfferSellingWizardSpy
     {
         IExitOfferSaleUiServiceSpy PackSaleUiService { get; }
+    }
+
+    /// <summary>
+    /// Sells the Mega Pack, from Start until Completed.
+    /// </summary>
+    public interface IMegaPackSellingWizard
+    {
+        event Action Completed;
+
+        void Start();
+    }
+
+    public interface IPackSellingWizardSpy
+    {
+        IPackSaleUiServiceSpy PackSaleUiService { get; }
     }
 
     public class OfferAcceptedEventArgs : EventArgs

@@ -313,7 +313,7 @@ namespace Monetization.Wizards.Mega
             // Set each time the offer is shown, before any payment button can be clicked.
             SetAdditionalParameterToPaymentAnalyticsData();
 
-            SendShowOfferEvent(PackType.mega.ToString());
+            SendShowOfferEvent(PackType.Mega.ToString());
             _packSaleUiService.ShowOffer();
         }
 
@@ -323,7 +323,7 @@ namespace Monetization.Wizards.Mega
             // as if the user closed it.
             if (_giraffeDisplayCondition.IsApplicable())
             {
-                SendShowDiscountOfferEvent(PackType.mega.ToString());
+                SendShowDiscountOfferEvent(PackType.Mega.ToString());
                 _packSaleUiService.ShowDiscountOffer();
             }
             else
@@ -443,11 +443,11 @@ namespace Monetization.Wizards.Mega
             // sends the generic click and pay-selected events below.
             switch (offerAcceptedEventArgs.Offer.Type)
             {
-                case OfferType.year:
+                case OfferType.WebNoSubscriptionYear:
                     _analytics.HandleEvent(new MegaPackPayPalOneYearClickEvent(_wizardSessionId));
                     break;
 
-                case OfferType.unlimited:
+                case OfferType.Unlimited:
                     _analytics.HandleEvent(new MegaPackPayPalUnlimitedClickEvent(_wizardSessionId));
                     break;
             }
@@ -473,11 +473,11 @@ namespace Monetization.Wizards.Mega
         {
             switch (offerAcceptedEventArgs.Offer.Type)
             {
-                case OfferType.year:
+                case OfferType.WebNoSubscriptionYear:
                     _analytics.HandleEvent(new MegaPackPaddleOneYearClickEvent(_wizardSessionId));
                     break;
 
-                case OfferType.unlimited:
+                case OfferType.Unlimited:
                     _analytics.HandleEvent(new MegaPackPaddleUnlimitedClickEvent(_wizardSessionId));
                     break;
             }
@@ -502,11 +502,11 @@ namespace Monetization.Wizards.Mega
         {
             switch (offerAcceptedEventArgs.Offer.Type)
             {
-                case OfferType.year:
+                case OfferType.WebNoSubscriptionYear:
                     _analytics.HandleEvent(new MegaPackFastSpringOneYearClickEvent(_wizardSessionId));
                     break;
 
-                case OfferType.unlimited:
+                case OfferType.Unlimited:
                     _analytics.HandleEvent(new MegaPackFastSpringUnlimitedClickEvent(_wizardSessionId));
                     break;
             }
