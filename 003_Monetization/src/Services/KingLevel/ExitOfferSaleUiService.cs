@@ -97,8 +97,8 @@ namespace Monetization.Services.KingLevel
         /// </summary>
         public void ShowReceivedKey(string key)
         {
-            _navigator.Show(EnterKeyViewModel);
             EnterKeyViewModel.ChangeKey(key);
+            _navigator.Show(EnterKeyViewModel);
         }
 
         public void ShowWaitingKey()
