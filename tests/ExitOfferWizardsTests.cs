@@ -238,6 +238,25 @@ namespace Monetization.Tests
         }
 
         [Fact]
+        public void LeavingTheWaitForAKeyGoesToTheKeyEntryWhereALateFailureChangesNothing()
+        {
+            _host.DuringPayment = _host.DetectPayment;
+            var waiting = Enumerable.Range(0, 3).Select(_ => CreateAutoActivation(Products.ProductFvcUnlimited)).ToList();
+            var views = waiting.Select(wizard => Start(wizard)).ToList();
+            views.ForEach(ui => ui.OfferViewModel.PayWithCard(ui.OfferViewModel.Offers[0]));
+
+            views[0].EnterKeyViewModel.Close();
+            views[1].EnterKeyViewModel.ChangeKey(TestHost.ValidKey);
+            views[2].EnterKeyViewModel.GetKey();
+            _host.FailToReceiveKey();
+
+            Assert.All(waiting, wizard => Assert.Equal(ExitOfferSellingStateWithAutoActivation.EnterKey, wizard.State));
+            Assert.All(views, ui => Assert.False(ui.EnterKeyViewModel.IsWaitingForKey));
+            Assert.True(views[1].EnterKeyViewModel.CanAccept);
+            Assert.Equal(3, _host.Log.Count(line => line == "event ShowInsertKeyWindowEvent"));
+        }
+
+        [Fact]
         public void AutoActivationWithoutADetectedPaymentOrForAnotherProductGoesToTheKeyEntry()
         {
             var undetected = CreateAutoActivation(Products.ProductFvcUnlimited);

@@ -17,6 +17,7 @@ namespace Monetization.Tests
     public class MegaPackWizardTests
     {
         private readonly TestHost _host = new TestHost { GiraffeApplicable = true };
+        private readonly IOffer _discountOffer = new Offer(20, Products.MEGA_PACK_UNLIMITED, PackType.Mega, OfferType.Unlimited, Currency.EUR);
         private int _completed;
 
         public MegaPackWizardTests()
@@ -31,7 +32,7 @@ namespace Monetization.Tests
             var viewModelsFactory = new ExitOfferViewModelsFactory(_host, new MegaPackEverywhereNewDesignFormsTextProvider(),
                 offers.Length > 0 ? offers : new PackOffersFactory(prices).GetMegaPackEverywhereOffers(prices));
             var wizard = new MegaPackEverywhereSellingWizardWithAutoActivation(_host, _host, new MegaPackEverywhereStateMachineWithAutoActivation(_host),
-                new PackSaleUiService(viewModelsFactory, _host, _host), _host, _host, _host.PaymentSystem("PayPal"), _host.PaymentSystem("FastSpring"),
+                new PackSaleUiService(viewModelsFactory, new ExitOfferViewModelsFactory(_host, new MegaPackNewDesignFormsTextProvider(), new[] { _discountOffer }), _host, _host), _host, _host, _host.PaymentSystem("PayPal"), _host.PaymentSystem("FastSpring"),
                 _host.PaymentSystem("InAppFastSpring"), _host.PaymentSystem("Paddle"), _host, _host, _host, _host, _host, MegaPackPurchaseFormSource.FromExit,
                 _host, _host, _host);
             wizard.Completed += () => _completed++;
@@ -48,7 +49,7 @@ namespace Monetization.Tests
             _host.DuringKeyCheck = () => enabledDuringCheck = ui.EnterKeyViewModel.IsKeyEntryEnabled;
 
             ui.OfferViewModel.Close();
-            ui.DiscountOfferViewModel.PayWithPayPal(ui.DiscountOfferViewModel.Offers[1]);
+            ui.DiscountOfferViewModel.PayWithPayPal(Assert.Single(ui.DiscountOfferViewModel.Offers));
             ui.EnterKeyViewModel.ChangeKey(TestHost.ValidKey);
             ui.EnterKeyViewModel.Accept();
 
@@ -56,14 +57,15 @@ namespace Monetization.Tests
             {
                 "parameter fvc_mega_pack_from=exit", "event ShowPackOfferEvent", "show OfferViewModel",
                 "event ShowPackOfferEvent", "event GiraffeGoldPackShowFormEvent", "discount shown Mega", "show OfferViewModel",
-                "pay PayPal MapPackWebSubscriptionYear", "event MegaPackPayPalOneYearClickEvent", "event ClickPaymentButtonEvent", "selected paypal exit",
+                "pay PayPal MEGA_PACK_UNLIMITED", "event MegaPackPayPalUnlimitedClickEvent", "event ClickPaymentButtonEvent", "selected paypal exit",
                 "event ShowInsertKeyWindowEvent", "show EnterKeyViewModel", "checked VALID-KEY",
                 "activate VALID-KEY", "statistics VALID-KEY", "close EnterKeyViewModel", "success dialog"
             }, _host.Log);
+            Assert.Same(_discountOffer, _host.Payments.Single().Offer);
             Assert.Equal(new[] { "Mega Pack", "Giraffe Mega Pack" }, _host.Events.OfType<ShowPackOfferEvent>().Select(shown => shown.Pack));
             var click = _host.Events.OfType<ClickPaymentButtonEvent>().Single();
-            Assert.Equal(new[] { "Giraffe Mega Pack", "PP", "WebNoSubscriptionYear", "exit" }, new[] { click.Pack, click.PaymentSystem, click.OfferType, click.Source });
-            Assert.Equal(_host.Events.OfType<GiraffeGoldPackShowFormEvent>().Single().SessionId, _host.Events.OfType<MegaPackPayPalOneYearClickEvent>().Single().SessionId);
+            Assert.Equal(new[] { "Giraffe Mega Pack", "PP", "Unlimited", "exit" }, new[] { click.Pack, click.PaymentSystem, click.OfferType, click.Source });
+            Assert.Equal(_host.Events.OfType<GiraffeGoldPackShowFormEvent>().Single().SessionId, _host.Events.OfType<MegaPackPayPalUnlimitedClickEvent>().Single().SessionId);
             Assert.False(enabledDuringCheck);
             Assert.True(ui.EnterKeyViewModel.IsKeyEntryEnabled);
             Assert.Equal(State.Completed, wizard.State);
@@ -102,18 +104,28 @@ namespace Monetization.Tests
         }
 
         [Fact]
-        public void AnInstalledPackOpensOnItsKeyAndClosingCompletes()
+        public void AnInstalledPackOpensOnItsKeyWhereAnotherKeyIsActivated()
         {
             _host.IsInstalled = true;
             var wizard = Start();
-            var installedKey = wizard.PackSaleUiService.EnterKeyViewModel.Key;
-
-            wizard.PackSaleUiService.EnterKeyViewModel.Close();
+            var enterKey = wizard.PackSaleUiService.EnterKeyViewModel;
+            var installedKey = enterKey.Key;
+            var shownAsInstalled = enterKey.IsKeyInstalled;
+            enterKey.ChangeKey(TestHost.ValidKey);
+            var canAccept = enterKey.CanAccept;
+            enterKey.Accept();
+            var later = Start();
+            later.PackSaleUiService.EnterKeyViewModel.GetKey();
+            later.PackSaleUiService.OfferViewModel.AlreadyHaveKey();
 
             Assert.Equal("INSTALLED-KEY", installedKey);
-            Assert.True(wizard.PackSaleUiService.EnterKeyViewModel.IsKeyInstalled);
-            Assert.Equal(new[] { "show EnterKeyViewModel" }, _host.Log);
+            Assert.True(shownAsInstalled);
+            Assert.True(canAccept);
+            Assert.Equal(new[] { "show EnterKeyViewModel", "checked VALID-KEY", "activate VALID-KEY", "statistics VALID-KEY", "close EnterKeyViewModel", "success dialog" },
+                         _host.Log.Take(6));
             Assert.Equal(State.Completed, wizard.State);
+            Assert.Equal(State.EnterKey, later.State);
+            Assert.False(later.PackSaleUiService.EnterKeyViewModel.IsKeyInstalled);
         }
 
         [Fact]

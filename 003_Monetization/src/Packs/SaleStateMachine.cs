@@ -99,6 +99,11 @@ namespace Monetization.Packs
             Raise(SuccessDialog);
         }
 
+        protected void RaiseEnterKeyTyping(string key)
+        {
+            Raise(EnterKeyTyping, key);
+        }
+
         protected void RaiseEnterKeyInstalled(string key)
         {
             Raise(EnterKeyInstalled, key);

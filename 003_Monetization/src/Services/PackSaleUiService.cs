@@ -22,19 +22,26 @@ namespace Monetization.Services
         OfferViewModel DiscountOfferViewModel { get; }
     }
 
+    /// <summary>
+    /// The discount offer has its own offers and texts, from the second factory.
+    /// </summary>
     public class PackSaleUiService : ExitOfferSaleUiService, IPackSaleUiService, IPackSaleUiServiceSpy
     {
+        private readonly ExitOfferViewModelsFactory _discountViewModelsFactory;
+
         public OfferViewModel DiscountOfferViewModel { get; private set; }
 
-        public PackSaleUiService(ExitOfferViewModelsFactory viewModelsFactory, INavigator navigator, INotifyDialogShower dialogShower)
+        public PackSaleUiService(ExitOfferViewModelsFactory viewModelsFactory, ExitOfferViewModelsFactory discountViewModelsFactory,
+                                 INavigator navigator, INotifyDialogShower dialogShower)
             : base(viewModelsFactory, navigator, dialogShower)
         {
+            _discountViewModelsFactory = discountViewModelsFactory;
         }
 
         public override void InitializeViewModels(IOfferResultHandler offerResultHandler, IEnterKeyResultHandler enterKeyResultHandler)
         {
             base.InitializeViewModels(offerResultHandler, enterKeyResultHandler);
-            DiscountOfferViewModel = ViewModelsFactory.CreateOfferViewModel(offerResultHandler);
+            DiscountOfferViewModel = _discountViewModelsFactory.CreateOfferViewModel(offerResultHandler);
         }
 
         public void ShowDiscountOffer()

@@ -85,9 +85,9 @@ namespace Monetization.Packs.Mega
                 .Permit(Trigger.OfferShow, State.Offer)
                 .Permit(Trigger.EnterKeyInstalledShow, State.EnterKeyInstalled);
 
-            Machine.Configure(State.EnterKeyInstalled)
-                .OnEntryFrom(KeyTrigger(Trigger.EnterKeyInstalledShow), RaiseEnterKeyInstalled)
-                .Permit(Trigger.CloseClicked, State.Completed);
+            ConfigureKeyEntry(State.EnterKeyInstalled, Trigger.EnterKeyTyping, Trigger.EnterKeyAccept, Trigger.SuccessDialogShow, State.SuccessDialog,
+                              Trigger.EnterKeyGetKey, State.Offer, Trigger.CloseClicked, State.Completed)
+                .OnEntryFrom(KeyTrigger(Trigger.EnterKeyInstalledShow), RaiseEnterKeyInstalled);
 
             Machine.Configure(State.Offer)
                 .OnEntry(RaiseOfferShow)
@@ -117,10 +117,14 @@ namespace Monetization.Packs.Mega
                 .Permit(Trigger.KeyAutoActivationShow, State.WaitingForKey)
                 .Permit(Trigger.SuccessfulPaymentNotDetected, State.EnterKey);
 
+            // Leaving the wait by hand leads to the enter-key view, where a typed key is checked.
             Machine.Configure(State.WaitingForKey)
                 .OnEntry(() => Raise(WaitingForKeyShow))
                 .Permit(Trigger.KeyRetrievedSuccessfully, State.ReceivedKey)
-                .Permit(Trigger.KeyRetrievalFailed, State.EnterKey);
+                .Permit(Trigger.KeyRetrievalFailed, State.EnterKey)
+                .Permit(Trigger.EnterKeyTyping, State.EnterKey)
+                .Permit(Trigger.EnterKeyGetKey, State.EnterKey)
+                .Permit(Trigger.CloseClicked, State.EnterKey);
 
             ConfigureKeyEntry(State.ReceivedKey, Trigger.EnterKeyTyping, Trigger.EnterKeyAccept, Trigger.SuccessDialogShow, State.SuccessDialog,
                               Trigger.EnterKeyGetKey, State.Offer, Trigger.CloseClicked, State.Completed)
@@ -128,7 +132,8 @@ namespace Monetization.Packs.Mega
 
             ConfigureKeyEntry(State.EnterKey, Trigger.EnterKeyTyping, Trigger.EnterKeyAccept, Trigger.SuccessDialogShow, State.SuccessDialog,
                               Trigger.EnterKeyGetKey, State.Offer, Trigger.CloseClicked, State.Completed)
-                .OnEntry(RaiseEnterKeyShow);
+                .OnEntry(RaiseEnterKeyShow)
+                .OnEntryFrom(KeyTrigger(Trigger.EnterKeyTyping), RaiseEnterKeyTyping);
 
             Machine.Configure(State.SuccessDialog)
                 .OnEntry(RaiseSuccessDialog)

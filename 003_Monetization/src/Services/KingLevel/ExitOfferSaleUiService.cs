@@ -58,11 +58,6 @@ namespace Monetization.Services.KingLevel
             _dialogShower = dialogShower;
         }
 
-        protected ExitOfferViewModelsFactory ViewModelsFactory
-        {
-            get { return _viewModelsFactory; }
-        }
-
         protected INavigator Navigator
         {
             get { return _navigator; }
@@ -83,6 +78,7 @@ namespace Monetization.Services.KingLevel
         public void ShowEnterKey()
         {
             EnterKeyViewModel.IsWaitingForKey = false;
+            EnterKeyViewModel.IsKeyInstalled = false;
             _navigator.Show(EnterKeyViewModel);
         }
 
@@ -104,6 +100,7 @@ namespace Monetization.Services.KingLevel
         public void ShowWaitingKey()
         {
             EnterKeyViewModel.IsWaitingForKey = true;
+            EnterKeyViewModel.IsKeyInstalled = false;
             _navigator.Show(EnterKeyViewModel);
         }
 

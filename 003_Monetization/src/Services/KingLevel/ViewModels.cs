@@ -16,7 +16,7 @@ namespace Monetization.Services.KingLevel
     {
         private readonly IOfferResultHandler _handler;
 
-        public IPackFormsTextProvider Texts { get; }
+        public PackFormsTextProviderBase Texts { get; }
         public IPaymentsButtonTextProvider ButtonTexts { get; }
         public IReadOnlyList<IOffer> Offers { get; }
         public bool IsBetsSite { get; }
@@ -65,7 +65,7 @@ namespace Monetization.Services.KingLevel
         public bool CanAccept { get; private set; }
         public bool IsKeyEntryEnabled { get; internal set; } = true;
         public bool IsWaitingForKey { get; internal set; }
-        public bool IsKeyInstalled { get; private set; }
+        public bool IsKeyInstalled { get; internal set; }
 
         public EnterKeyViewModel(IKeyValidationTextProvider keyValidationTextProvider, IEnterKeyResultHandler handler)
         {
@@ -78,6 +78,7 @@ namespace Monetization.Services.KingLevel
             Key = key;
             CanAccept = false;
             IsWaitingForKey = false;
+            IsKeyInstalled = false;
             _handler.HandleKeyChanged(key);
         }
 
