@@ -238,22 +238,28 @@ namespace Monetization.Tests
         }
 
         [Fact]
-        public void LeavingTheWaitForAKeyGoesToTheKeyEntryWhereALateFailureChangesNothing()
+        public void LeavingTheWaitForAKeyGoesToTheKeyEntryWhereALateFailureChangesNothingAndACheckedKeyIsActivated()
         {
             _host.DuringPayment = _host.DetectPayment;
-            var waiting = Enumerable.Range(0, 3).Select(_ => CreateAutoActivation(Products.ProductFvcUnlimited)).ToList();
+            var waiting = Enumerable.Range(0, 4).Select(_ => CreateAutoActivation(Products.ProductFvcUnlimited)).ToList();
             var views = waiting.Select(wizard => Start(wizard)).ToList();
+            views[3].OfferViewModel.AlreadyHaveKey();
+            views[3].EnterKeyViewModel.ChangeKey(TestHost.ValidKey);
+            views[3].EnterKeyViewModel.GetKey();
             views.ForEach(ui => ui.OfferViewModel.PayWithCard(ui.OfferViewModel.Offers[0]));
 
             views[0].EnterKeyViewModel.Close();
             views[1].EnterKeyViewModel.ChangeKey(TestHost.ValidKey);
             views[2].EnterKeyViewModel.GetKey();
+            views[3].EnterKeyViewModel.Accept();
             _host.FailToReceiveKey();
 
-            Assert.All(waiting, wizard => Assert.Equal(ExitOfferSellingStateWithAutoActivation.EnterKey, wizard.State));
+            Assert.All(waiting.Take(3), wizard => Assert.Equal(ExitOfferSellingStateWithAutoActivation.EnterKey, wizard.State));
             Assert.All(views, ui => Assert.False(ui.EnterKeyViewModel.IsWaitingForKey));
             Assert.True(views[1].EnterKeyViewModel.CanAccept);
-            Assert.Equal(3, _host.Log.Count(line => line == "event ShowInsertKeyWindowEvent"));
+            Assert.Equal(ExitOfferSellingStateWithAutoActivation.Completed, waiting[3].State);
+            Assert.Single(_host.Log, "activate " + TestHost.ValidKey);
+            Assert.Equal(5, _host.Log.Count(line => line == "event ShowInsertKeyWindowEvent"));
         }
 
         [Fact]

@@ -129,7 +129,7 @@ namespace Monetization.Tests
         }
 
         [Fact]
-        public void MegaProductsPaidInAppWaitForTheirKeyAndOthersGoToTheKeyEntry()
+        public void MegaProductsPaidInAppWaitForTheirKeyWhereACheckedKeyIsActivatedAndOthersGoToTheKeyEntry()
         {
             _host.Compatible = true;
             _host.DuringPayment = _host.DetectPayment;
@@ -139,11 +139,20 @@ namespace Monetization.Tests
             _host.ReceiveKey(TestHost.ValidKey);
             var other = Start(new Offer(50, Products.MegaUnlimited, PackType.Mega, OfferType.Unlimited, Currency.EUR));
             other.PackSaleUiService.OfferViewModel.PayWithCard(other.PackSaleUiService.OfferViewModel.Offers[0]);
+            _host.Key = null;
+            var typed = Start(new Offer(50, Products.MEGA_PACK_UNLIMITED, PackType.Mega, OfferType.Unlimited, Currency.EUR));
+            typed.PackSaleUiService.OfferViewModel.AlreadyHaveKey();
+            typed.PackSaleUiService.EnterKeyViewModel.ChangeKey(TestHost.ValidKey);
+            typed.PackSaleUiService.EnterKeyViewModel.GetKey();
+            typed.PackSaleUiService.OfferViewModel.PayWithCard(typed.PackSaleUiService.OfferViewModel.Offers[0]);
+            typed.PackSaleUiService.EnterKeyViewModel.Accept();
 
             Assert.Equal(State.WaitingForKey, waiting);
             Assert.Equal(State.ReceivedKey, gift.State);
             Assert.True(gift.PackSaleUiService.EnterKeyViewModel.CanAccept);
             Assert.Equal(State.EnterKey, other.State);
+            Assert.Equal(State.Completed, typed.State);
+            Assert.Contains("activate " + TestHost.ValidKey, _host.Log);
             Assert.Equal(new[] { "pay InAppFastSpring GIFT_PRO_MEGA_PACK_UNLIMITED", "receive key of payment", "event MegaPackFastSpringUnlimitedClickEvent" },
                          _host.Log.SkipWhile(line => !line.StartsWith("pay ")).Take(3));
         }

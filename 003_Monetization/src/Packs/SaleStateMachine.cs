@@ -104,6 +104,11 @@ namespace Monetization.Packs
             Raise(EnterKeyTyping, key);
         }
 
+        protected void RaiseEnterKeyAccept(string key)
+        {
+            Raise(EnterKeyAccept, key);
+        }
+
         protected void RaiseEnterKeyInstalled(string key)
         {
             Raise(EnterKeyInstalled, key);

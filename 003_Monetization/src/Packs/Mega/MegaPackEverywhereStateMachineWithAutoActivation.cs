@@ -117,12 +117,14 @@ namespace Monetization.Packs.Mega
                 .Permit(Trigger.KeyAutoActivationShow, State.WaitingForKey)
                 .Permit(Trigger.SuccessfulPaymentNotDetected, State.EnterKey);
 
-            // Leaving the wait by hand leads to the enter-key view, where a typed key is checked.
+            // Leaving the wait by hand leads to the enter-key view, where a typed key is checked and
+            // an accepted one is activated.
             Machine.Configure(State.WaitingForKey)
                 .OnEntry(() => Raise(WaitingForKeyShow))
                 .Permit(Trigger.KeyRetrievedSuccessfully, State.ReceivedKey)
                 .Permit(Trigger.KeyRetrievalFailed, State.EnterKey)
                 .Permit(Trigger.EnterKeyTyping, State.EnterKey)
+                .Permit(Trigger.EnterKeyAccept, State.EnterKey)
                 .Permit(Trigger.EnterKeyGetKey, State.EnterKey)
                 .Permit(Trigger.CloseClicked, State.EnterKey);
 
@@ -133,7 +135,8 @@ namespace Monetization.Packs.Mega
             ConfigureKeyEntry(State.EnterKey, Trigger.EnterKeyTyping, Trigger.EnterKeyAccept, Trigger.SuccessDialogShow, State.SuccessDialog,
                               Trigger.EnterKeyGetKey, State.Offer, Trigger.CloseClicked, State.Completed)
                 .OnEntry(RaiseEnterKeyShow)
-                .OnEntryFrom(KeyTrigger(Trigger.EnterKeyTyping), RaiseEnterKeyTyping);
+                .OnEntryFrom(KeyTrigger(Trigger.EnterKeyTyping), RaiseEnterKeyTyping)
+                .OnEntryFrom(KeyTrigger(Trigger.EnterKeyAccept), RaiseEnterKeyAccept);
 
             Machine.Configure(State.SuccessDialog)
                 .OnEntry(RaiseSuccessDialog)
