@@ -30,7 +30,7 @@ namespace Monetization.Payments
         public string GenerateLinkFor(IPaymentInfo paymentInfo)
         {
             var productUriProvider = new DirectContextualCommerceUriProvider(_environmentProvider);
-            var customer = new DirectContextualCommercePayment(
+            var payment = new DirectContextualCommercePayment(
                 _webPaymentAnalyticsSender,
                 paymentInfo.Offer.TotalPrice,
                 productUriProvider,
@@ -38,9 +38,9 @@ namespace Monetization.Payments
                 _country,
                 0);
 
-            customer.SetPaymentSessionGuid(paymentInfo.PaymentSessionId);
+            payment.SetPaymentSessionGuid(paymentInfo.PaymentSessionId);
 
-            return customer.GenerateLink();
+            return payment.GenerateLink();
         }
 
         /// <summary>

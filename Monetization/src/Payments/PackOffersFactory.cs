@@ -159,14 +159,14 @@ namespace Monetization.Payments
             {
                 // Enabled group: two offers with no crossed-out prices or extras. No cast is made
                 // here, so the provider only needs ISubscriptionPricesProvider.
-                var megaPackWebWebUnlimitedOffer = new Offer(
+                var megaPackWeUnlimitedOffer = new Offer(
                     subscriptionPricesProvider.GetUnlimitedPeriodPrice(),
                     Products.MegaPackWeUnlimited,
                     PackType.Mega,
                     OfferType.Unlimited,
                     _currency);
 
-                var weMegaPack = new Offer(
+                var megaPackWebWithoutSubscriptionOffer = new Offer(
                     subscriptionPricesProvider.GetLongPeriodPrice(),
                     Products.MegaPackWebWithoutSubscription,
                     PackType.Mega,
@@ -174,7 +174,7 @@ namespace Monetization.Payments
                     _currency);
 
                 // In this branch the long-period offer comes first, then the unlimited one.
-                return new IOffer[] { weMegaPack, megaPackWebWebUnlimitedOffer };
+                return new IOffer[] { megaPackWebWithoutSubscriptionOffer, megaPackWeUnlimitedOffer };
             }
             else
             {
@@ -301,7 +301,7 @@ namespace Monetization.Payments
         {
             var offerWithSubscriptionPricesProvider = (ICrossedOutSubscriptionPricesProvider)subscriptionPricesProvider;
 
-            var hdHdPackShortPeriodOffer = new SubscriptionOffer(
+            var hqHdPackShortPeriodOffer = new SubscriptionOffer(
                 subscriptionPricesProvider.GetInitialShortPeriodPrice(),
                 Products.DravotoVideoDownloaderPackHD,
                 PackType.SuperSpeed,
@@ -330,7 +330,7 @@ namespace Monetization.Payments
                 crossedOutPrice: offerWithSubscriptionPricesProvider.GetCrossedOutUnlimitedPeriodPrice(),
                 additionalItems: additionalOfferItems);
 
-            return new IOffer[] { hdHdPackShortPeriodOffer, hqHdPackLongPeriodOffer, hqHdPackUnlimitedOffer };
+            return new IOffer[] { hqHdPackShortPeriodOffer, hqHdPackLongPeriodOffer, hqHdPackUnlimitedOffer };
         }
 
         /// <summary>
