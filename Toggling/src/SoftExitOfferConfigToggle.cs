@@ -1,6 +1,6 @@
 namespace Toggling
 {
-    public class SoftExitOfferConfigToggle : Toggling.IConfigToggle
+    public class SoftExitOfferConfigToggle : IConfigToggle
     {
         /// <summary>
         /// Get-only property: set once in the constructor, then read-only.

@@ -24,18 +24,17 @@ namespace Monetization.Payments
 
         public string GenerateLinkFor(IPaymentInfo paymentInfo)
         {
-            var product = paymentInfo.Offer.Product;
-            var customer = new DirectContextualCommercePayment(
+            var payment = new DirectContextualCommercePayment(
                 _webPaymentAnalyticsSender,
                 paymentInfo.Offer.TotalPrice,
                 _contextualCommerceUriProvider,
-                OfferNameToCanonicalProductIdMapping.GetCanonicalProductId(product),
+                OfferNameToCanonicalProductIdMapping.GetCanonicalProductId(paymentInfo.Offer.Product),
                 _country,
                 GetDiscountAmountForProduct(paymentInfo.Offer.Product));
 
-            customer.SetPaymentSessionGuid(paymentInfo.PaymentSessionId);
+            payment.SetPaymentSessionGuid(paymentInfo.PaymentSessionId);
 
-            return customer.GenerateLink();
+            return payment.GenerateLink();
         }
 
         /// <summary>

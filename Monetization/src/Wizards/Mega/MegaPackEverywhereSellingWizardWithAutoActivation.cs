@@ -17,7 +17,6 @@ using Monetization.Services.KeyAutoActivation;
 using Monetization.Services.ReactivateKey;
 using SplitTesting;
 using SplitTesting.Tests;
-using KeyValidationResult = Common.Tools.KeyValidationResult;
 
 namespace Monetization.Wizards.Mega
 {
